@@ -150,10 +150,10 @@ ardp.MsRdpClientShell.RdpFileContents = "gatewayhostname:s:connect.gateway.examp
 		private void ardp_OnRemoteDesktopSizeChange(object sender, AxMSTSCLib.IMsTscAxEvents_OnRemoteDesktopSizeChangeEvent e)
 		{
 		}
+		private FormWindowState reSizeWindow = FormWindowState.Normal;
 		private void Form1_Resize(object sender, EventArgs e)
 		{
 			Console.WriteLine(string.Format("Resizing: width {0} {1} height {2} {3}", DesktopBounds.Width, Screen.GetBounds(this).Width, DesktopBounds.Height, Screen.GetBounds(this).Height));
-			FormWindowState reSizeWindow = FormWindowState.Normal;
 			try
 			{
 				if (this.WindowState != reSizeWindow)
