@@ -201,7 +201,7 @@ ardp.MsRdpClientShell.RdpFileContents = "gatewayhostname:s:connect.gateway.examp
             {
 				Console.WriteLine("session type is remoteapp");
                 string[] cmdArgs = Environment.GetCommandLineArgs();
-				if (cmdArgs.Length > 5)
+				if (cmdArgs.Length > 6)
 				{
 					string remoteAppParameters = "";
 					if (cmdArgs.Length > 6)
@@ -210,7 +210,7 @@ ardp.MsRdpClientShell.RdpFileContents = "gatewayhostname:s:connect.gateway.examp
 					}
 					ardp.RemoteProgram2.ServerStartProgram(cmdArgs[5], (string)null, System.IO.Directory.GetParent(cmdArgs[5]).FullName, false, remoteAppParameters, false);
 				}
-				else
+				else if (cmdArgs.Length > 5)
 				{
 					Console.WriteLine(cmdArgs[5]);
 					ardp.RemoteProgram2.ServerStartProgram(cmdArgs[5], (string)null, System.IO.Directory.GetParent(cmdArgs[5]).FullName, false, null, false);

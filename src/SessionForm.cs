@@ -89,7 +89,7 @@ namespace EvleFen
 					Console.WriteLine("failed to decrypt password.");
 				}
 
-				Size desktopSize = new Size(Screen.GetBounds(this).Width, Screen.GetBounds(this).Width);
+				Size desktopSize = new Size(Screen.GetBounds(this).Width, Screen.GetBounds(this).Height);
 				ardp.AdvancedSettings9.AuthenticationLevel = 1;
 				ardp.AdvancedSettings4.ConnectToServerConsole = false;
 				ardp.AdvancedSettings9.EnableCredSspSupport = true;
@@ -223,7 +223,7 @@ namespace EvleFen
 				// ardp_OnConnected.
 				ardp.RemoteProgram.RemoteProgramMode = true;
 				ardp.FullScreen = true;
-				Size desktopSize = new Size(Screen.GetBounds(this).Width, Screen.GetBounds(this).Width);
+				Size desktopSize = new Size(Screen.GetBounds(this).Width, Screen.GetBounds(this).Height);
 				ardp.DesktopWidth = Screen.GetBounds(this).Width;
 				ardp.DesktopHeight = Screen.GetBounds(this).Height;
 				ardp.MaximumSize = desktopSize;

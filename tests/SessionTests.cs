@@ -36,6 +36,13 @@ namespace EvleFen.Tests
                 Assert.True(Until(() => session.Output.Contains("Logged in")), session.Output);
                 Assert.Contains("Connect: server host1.corp.example, user alice@corp.example, gateway connect.corp.example as alice@corp.example, password set, drives True, clipboard True, printers False, smart cards False, devices True, ports False, full screen False, remote program False", session.Output);
                 Assert.Contains("Connected to session", session.Output);
+                // Minimize, then restore, as a window manager marks them: the restore leaves full screen.
+                IntPtr window = IntPtr.Zero;
+                Assert.True(Until(() => (window = Window("Veldato App: alice on " + Host)) != IntPtr.Zero));
+                Run("xprop", "-id " + window + " -f _NET_WM_STATE 32a -set _NET_WM_STATE _NET_WM_STATE_HIDDEN");
+                Assert.True(Until(() => session.Output.Split(new[] { "Resizing" }, StringSplitOptions.None).Length > 2), session.Output);
+                Run("xprop", "-id " + window + " -remove _NET_WM_STATE");
+                Assert.True(Until(() => session.Output.Contains("Sync session display: full screen False")), session.Output);
             }
         }
 
@@ -49,6 +56,11 @@ namespace EvleFen.Tests
                 Assert.Contains("full screen True, remote program True", session.Output);
                 Assert.Contains("Start program /apps/calc.exe in /apps with arguments -a b", session.Output);
                 Assert.Contains("Attempted to launch /apps/calc.exe with the result 0", session.Output);
+            }
+            using (Session session = new Session("1", Host, "alice", Password))
+            {
+                Assert.True(Until(() => session.Output.Contains("Logged in")), session.Output);
+                Assert.DoesNotContain("Start program", session.Output);
             }
         }
 
@@ -112,13 +124,20 @@ namespace EvleFen.Tests
         // The id of the top-level window with this title, or zero while there is none.
         static IntPtr Window(string title)
         {
-            ProcessStartInfo start = new ProcessStartInfo("xwininfo", "-name \"" + title + "\"") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
-            using (Process xwininfo = Process.Start(start))
+            string found = Run("xwininfo", "-name \"" + title + "\"");
+            int at = found.IndexOf("Window id: 0x");
+            return at < 0 ? IntPtr.Zero : new IntPtr(Convert.ToInt64(found.Substring(at + 13).Split(' ')[0], 16));
+        }
+
+        // What an X tool prints.
+        static string Run(string tool, string args)
+        {
+            ProcessStartInfo start = new ProcessStartInfo(tool, args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            using (Process process = Process.Start(start))
             {
-                string found = xwininfo.StandardOutput.ReadToEnd();
-                xwininfo.WaitForExit();
-                int at = found.IndexOf("Window id: 0x");
-                return at < 0 ? IntPtr.Zero : new IntPtr(Convert.ToInt64(found.Substring(at + 13).Split(' ')[0], 16));
+                string output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return output;
             }
         }
 
