@@ -135,8 +135,7 @@ ardp.MsRdpClientShell.RdpFileContents = "gatewayhostname:s:connect.gateway.examp
         private void ardp_OnAuthenticationWarningDisplayed(object sender, EventArgs e)
 		{
 			Console.WriteLine("Display authentication warning");
-			Type classType = sender.GetType();
-			Console.WriteLine(string.Format("type of sender: {0}", classType));
+			Console.WriteLine(string.Format("type of sender: {0}", sender.GetType()));
 		}
         private void ardp_OnWarning(object sender, IMsTscAxEvents_OnWarningEvent e)
         {
@@ -208,12 +207,12 @@ ardp.MsRdpClientShell.RdpFileContents = "gatewayhostname:s:connect.gateway.examp
 					{
 						remoteAppParameters = string.Join(" ", cmdArgs, 6, cmdArgs.Length - 6);
 					}
-					ardp.RemoteProgram2.ServerStartProgram(cmdArgs[5], (string)null, System.IO.Directory.GetParent(cmdArgs[5]).FullName, false, remoteAppParameters, false);
+					ardp.RemoteProgram2.ServerStartProgram(cmdArgs[5], null, System.IO.Directory.GetParent(cmdArgs[5]).FullName, false, remoteAppParameters, false);
 				}
 				else if (cmdArgs.Length > 5)
 				{
 					Console.WriteLine(cmdArgs[5]);
-					ardp.RemoteProgram2.ServerStartProgram(cmdArgs[5], (string)null, System.IO.Directory.GetParent(cmdArgs[5]).FullName, false, null, false);
+					ardp.RemoteProgram2.ServerStartProgram(cmdArgs[5], null, System.IO.Directory.GetParent(cmdArgs[5]).FullName, false, null, false);
 				}
             }
 			else

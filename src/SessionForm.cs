@@ -297,8 +297,7 @@ namespace EvleFen
 			string description = "Password";
 			try
 			{
-				string decryptedString = VeldatoAppDataCrypt.DPAPI.Decrypt(securestring, toEncrypt, ref description);
-				securestring = decryptedString;
+				securestring = VeldatoAppDataCrypt.DPAPI.Decrypt(securestring, toEncrypt, ref description);
 				return true;
 			}
 			catch (Exception ex)
