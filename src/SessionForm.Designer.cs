@@ -85,9 +85,9 @@ namespace EvleFen
             this.Name = "SessionForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "VeldatoApp";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.Form1_FormClosing);
-            this.ResizeBegin += new EventHandler(this.Form1_ResizeBegin);
-			this.Resize += new EventHandler(this.Form1_Resize);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.SessionForm_FormClosing);
+            this.ResizeBegin += new EventHandler(this.SessionForm_ResizeBegin);
+			this.Resize += new EventHandler(this.SessionForm_Resize);
 			((System.ComponentModel.ISupportInitialize)(this.axMsRdpClient101)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.axMsRdpClient102)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.ardp)).EndInit();
@@ -150,7 +150,7 @@ ardp.MsRdpClientShell.RdpFileContents = "gatewayhostname:s:connect.gateway.examp
 		{
 		}
 		private FormWindowState reSizeWindow = FormWindowState.Normal;
-		private void Form1_Resize(object sender, EventArgs e)
+		private void SessionForm_Resize(object sender, EventArgs e)
 		{
 			Console.WriteLine(string.Format("Resizing: width {0} {1} height {2} {3}", DesktopBounds.Width, Screen.GetBounds(this).Width, DesktopBounds.Height, Screen.GetBounds(this).Height));
 			try
@@ -175,10 +175,10 @@ ardp.MsRdpClientShell.RdpFileContents = "gatewayhostname:s:connect.gateway.examp
 				Console.WriteLine(string.Format("an error occured while resizing. {0}", ex));
 			}
 		}
-		private void Form1_ResizeBegin(object sender, EventArgs e)
+		private void SessionForm_ResizeBegin(object sender, EventArgs e)
 		{
 		}
-		private void Form1_ResizeEnd(object sender, EventArgs e)
+		private void SessionForm_ResizeEnd(object sender, EventArgs e)
 		{
 		}
 		private void ardp_OnAutoReconnected(object sender, EventArgs e)
@@ -252,7 +252,7 @@ ardp.MsRdpClientShell.RdpFileContents = "gatewayhostname:s:connect.gateway.examp
 			Console.WriteLine(string.Format("Attempted to launch {0} with the result {1}", e.bstrRemoteProgram, e.lError));
         }
 
-        private void Form1_FormClosing(object sender, FormClosingEventArgs e)
+        private void SessionForm_FormClosing(object sender, FormClosingEventArgs e)
         {
             DialogResult confirmresult = DialogResult.None;
             try

@@ -212,7 +212,7 @@ namespace EvleFen
 				ardp.AdvancedSettings4.ConnectToServerConsole = false;
 				ardp.AdvancedSettings7.EnableCredSspSupport = true;
 
-				// The form handles full-screen changes itself, in Form1_Resize.
+				// The form handles full-screen changes itself, in SessionForm_Resize.
 				ardp.AdvancedSettings.ContainerHandledFullScreen = 1;
 				MSTSCLib.IMsRdpClientNonScriptable5 clientNS = (MSTSCLib.IMsRdpClientNonScriptable5)ardp.GetOcx();
 				if (Screen.AllScreens.Length > 1)
@@ -310,7 +310,7 @@ namespace EvleFen
 			}
 			
 		}
-        private void button2_Click(object sender, EventArgs e)
+        private void disconnectButton_Click(object sender, EventArgs e)
         {
             try
             {
