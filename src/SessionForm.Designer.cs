@@ -149,15 +149,15 @@ ardp.MsRdpClientShell.RdpFileContents = "gatewayhostname:s:connect.gateway.examp
 		private void ardp_OnRemoteDesktopSizeChange(object sender, AxMSTSCLib.IMsTscAxEvents_OnRemoteDesktopSizeChangeEvent e)
 		{
 		}
-		private FormWindowState reSizeWindow = FormWindowState.Normal;
+		private FormWindowState lastWindowState = FormWindowState.Normal;
 		private void SessionForm_Resize(object sender, EventArgs e)
 		{
 			Console.WriteLine(string.Format("Resizing: width {0} {1} height {2} {3}", DesktopBounds.Width, Screen.GetBounds(this).Width, DesktopBounds.Height, Screen.GetBounds(this).Height));
 			try
 			{
-				if (this.WindowState != reSizeWindow)
+				if (this.WindowState != lastWindowState)
 				{
-					reSizeWindow = this.WindowState;
+					lastWindowState = this.WindowState;
 					if (this.WindowState == FormWindowState.Maximized)
 					{
 						ardp.FullScreen = true;

@@ -62,8 +62,8 @@ namespace EvleFen
 				this.Text = string.Format("Veldato App: {0} on {1}", username, hostname);
 				// Everything after the first dot: "host1.corp.example" gives "corp.example". With
 				// no dot, IndexOf returns -1 and the whole host name is kept.
-				string netPath = hostname.Substring(hostname.IndexOf('.') + 1);
-				Console.WriteLine(string.Format("fqdn {0}", netPath));
+				string domain = hostname.Substring(hostname.IndexOf('.') + 1);
+				Console.WriteLine(string.Format("fqdn {0}", domain));
 				// A missing file or an unknown profile key throws here, so the outer catch shows
 				// the error and Connect is never reached.
 				VeldatoAppDataCrypt.UserPreferences prefs = Newtonsoft.Json.JsonConvert.DeserializeObject<VeldatoAppDataCrypt.UserPreferences>(System.IO.File.ReadAllText(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"VeldatoApp\userpreferences.json")));
@@ -75,7 +75,7 @@ namespace EvleFen
 					userProfile = prefs.profiles[username.Split('@')[0]]; 
 				}
 				else { 
-					ardp.UserName = string.Format("{0}@{1}", username, netPath);
+					ardp.UserName = string.Format("{0}@{1}", username, domain);
 					userProfile = prefs.profiles[username];
 				}
 				// On success the password is replaced in place by its plain text. On failure it
@@ -161,7 +161,7 @@ namespace EvleFen
 				}
 				// "host1.corp.example" gives the gateway "connect.corp.example". The gateway
 				// reuses the session user name and password.
-				ardp.TransportSettings4.GatewayHostname = String.Format("connect.{0}", netPath);
+				ardp.TransportSettings4.GatewayHostname = String.Format("connect.{0}", domain);
 				ardp.TransportSettings4.GatewayUsername = ardp.UserName;
 				ardp.TransportSettings4.GatewayPassword = password;
 				ardp.TransportSettings4.GatewayCredsSource = 0;
@@ -183,8 +183,8 @@ namespace EvleFen
 			try
 			{
 				ardp.Server = hostname;
-				string netPath = hostname.Substring(hostname.IndexOf('.') + 1);
-				Console.WriteLine(string.Format("fqdn {0}", netPath));
+				string domain = hostname.Substring(hostname.IndexOf('.') + 1);
+				Console.WriteLine(string.Format("fqdn {0}", domain));
 				VeldatoAppDataCrypt.UserPreferences prefs = Newtonsoft.Json.JsonConvert.DeserializeObject<VeldatoAppDataCrypt.UserPreferences>(System.IO.File.ReadAllText(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"VeldatoApp\userpreferences.json")));
 				Console.WriteLine(string.Format(" Path to preferences {0}", System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"VeldatoApp\userpreferences.json")));
 				Console.WriteLine(string.Format("Preferences for user {0}", username));
@@ -196,7 +196,7 @@ namespace EvleFen
 				}
 				else
 				{
-					ardp.UserName = string.Format("{0}@{1}", username, netPath);
+					ardp.UserName = string.Format("{0}@{1}", username, domain);
 					userProfile = prefs.profiles[username];
 				}
 				if (decryptCredential(ref password))
@@ -270,7 +270,7 @@ namespace EvleFen
 				{
 					ardp.AdvancedSettings9.RedirectPorts = false;
 				}
-				ardp.TransportSettings4.GatewayHostname = String.Format("connect.{0}", netPath);
+				ardp.TransportSettings4.GatewayHostname = String.Format("connect.{0}", domain);
 				ardp.TransportSettings4.GatewayUsername = ardp.UserName;
 				ardp.TransportSettings4.GatewayPassword = password;
 				ardp.TransportSettings4.GatewayCredsSource = 0;
@@ -293,18 +293,18 @@ namespace EvleFen
 		/// </summary>
 		private bool decryptCredential(ref string securestring)
 		{
-			string toEncrypt = null;
+			string entropy = null;
 			string description = "Password";
 			try
 			{
-				securestring = VeldatoAppDataCrypt.DPAPI.Decrypt(securestring, toEncrypt, ref description);
+				securestring = VeldatoAppDataCrypt.DPAPI.Decrypt(securestring, entropy, ref description);
 				return true;
 			}
 			catch (Exception ex)
 			{
-				for (Exception ex2 = ex; ex2 != null; ex2 = ex2.InnerException)
+				for (Exception inner = ex; inner != null; inner = inner.InnerException)
 				{
-					Console.WriteLine(ex2.Message);
+					Console.WriteLine(inner.Message);
 				}
 				return false;
 			}
