@@ -202,11 +202,7 @@ ardp.MsRdpClientShell.RdpFileContents = "gatewayhostname:s:connect.gateway.examp
                 string[] cmdArgs = Environment.GetCommandLineArgs();
 				if (cmdArgs.Length > 6)
 				{
-					string remoteAppParameters = "";
-					if (cmdArgs.Length > 6)
-					{
-						remoteAppParameters = string.Join(" ", cmdArgs, 6, cmdArgs.Length - 6);
-					}
+					string remoteAppParameters = string.Join(" ", cmdArgs, 6, cmdArgs.Length - 6);
 					ardp.RemoteProgram2.ServerStartProgram(cmdArgs[5], null, System.IO.Directory.GetParent(cmdArgs[5]).FullName, false, remoteAppParameters, false);
 				}
 				else if (cmdArgs.Length > 5)
